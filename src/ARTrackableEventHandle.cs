@@ -37,7 +37,8 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
         {
             if (this.mSecondsSinceLost > 2f)
             {
-                VideoPlaybackBehaviour material = base.GetComponentInChildren<VideoPlaybackBehaviour>();
+                //丢失后内容已挂到相机下，不在识别图子物体中
+                VideoPlaybackBehaviour material = (VideoPlaybackBehaviour)GameObject.FindObjectOfType(typeof(VideoPlaybackBehaviour));
 
                 if (material != null && material.CurrentState == VideoPlayerHelper.MediaState.PLAYING)
                 {

@@ -77,8 +77,11 @@ namespace Vuforia
             }
         }
 
-        /// <summary>Inits the finder on the first frame, then hands on each result while recognition is on.</summary>
-        void Update()
+        /// <summary>
+        /// Inits the finder on the first frame, then hands on each result while recognition is on,
+        /// after the frame's Updates, as Vuforia does when its trackables are updated.
+        /// </summary>
+        void LateUpdate()
         {
             TargetFinder finder = TrackerManager.Instance.GetTracker<ObjectTracker>().TargetFinder;
             if (!initialized)

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Unity engine's player loop, the part the host (player/) drives: scenes built
- * by registered builders, frames of 1/30 s (Start once, then Update, OnGUI, coroutines, then
+ * by registered builders, frames of 1/30 s (Start once, then Update, LateUpdate, OnGUI, coroutines, then
  * deferred destroys and scene loads), touches, GUI clicks and the log. Not Unity's API: the
  * scripts never call it directly.
  */
@@ -130,6 +130,7 @@ namespace UnityEngine
             frameCount++;
             Broadcast("Start", mb => mb.enabled && !mb.started);
             Broadcast("Update", mb => mb.enabled && mb.started);
+            Broadcast("LateUpdate", mb => mb.enabled && mb.started);
             Broadcast("OnGUI", mb => mb.enabled && mb.started);
             pendingClick = null;
             foreach (Coroutine c in coroutines.ToArray()) c.Step();

@@ -89,8 +89,8 @@ namespace UnityEngine
                 double m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
                 double m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
                 double m20 = 2 * (x * z - w * y), m00 = 1 - 2 * (y * y + z * z);
-                double ex = Math.Asin(Math.Clamp(-m12, -1, 1)), ey, ez;
-                if (Math.Abs(m12) < 0.99999)
+                double cosX = Math.Sqrt(m10 * m10 + m11 * m11), ex = Math.Atan2(-m12, cosX), ey, ez;
+                if (cosX > 1e-4)
                 {
                     ey = Math.Atan2(m02, m22);
                     ez = Math.Atan2(m10, m11);
