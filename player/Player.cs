@@ -148,7 +148,7 @@ public class Player
                 break;
             case "release":
                 Engine.ReleaseTouches();
-                Engine.RunFrame();
+                Frames(2);
                 break;
             case "track":
                 Find("ImageTarget").GetComponent<TrackableBehaviour>().OnTrackerUpdate(args[0] == "found" ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
@@ -213,7 +213,7 @@ public class Player
         return type;
     }
 
-    static string V(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.###}, {1:0.###}, {2:0.###})", v.x, v.y, v.z); }
+    static string V(Vector3 v) { return "(" + string.Join(", ", new[] { v.x, v.y, v.z }.Select(f => (Math.Round(f, 3) + 0.0).ToString(CultureInfo.InvariantCulture))) + ")"; }
 
     public static string Describe(GameObject go)
     {

@@ -300,6 +300,11 @@ public class ModelInteraction : MonoBehaviour {
 
                 if (gestureTpye == GestureTpye.MOVE)
                 {
+                    Vector2 center = getCenter(Input.GetTouch(1).position, Input.GetTouch(0).position);
+                    int dir = convertCamera.dir;
+                    transform.Translate(Camera.main.transform.up * ((dir == 0) ? -(center.y - touchDown2FingerCenterLast.y) : (center.y - touchDown2FingerCenterLast.y)) * moveSpeed, Space.World);
+                    transform.Translate(Camera.main.transform.right * ((dir == 0) ? -(center.x - touchDown2FingerCenterLast.x) : (center.x - touchDown2FingerCenterLast.x)) * moveSpeed, Space.World);
+                    touchDown2FingerCenterLast = center;
                 }
             }
         }
