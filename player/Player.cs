@@ -119,7 +119,7 @@ public class Player
         {
             Command(words[0], words.Skip(1).ToArray(), line.Trim());
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException || e is ArgumentException)
+        catch (Exception e)
         {
             Engine.Print("player: cannot run '" + line.Trim() + "': " + e.Message);
         }

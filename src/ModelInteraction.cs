@@ -301,9 +301,11 @@ public class ModelInteraction : MonoBehaviour {
                 if (gestureTpye == GestureTpye.MOVE)
                 {
                     Vector2 center = getCenter(Input.GetTouch(1).position, Input.GetTouch(0).position);
+                    float moveX = center.x - touchDown2FingerCenterLast.x;
+                    float moveY = center.y - touchDown2FingerCenterLast.y;
                     int dir = convertCamera.dir;
-                    transform.Translate(Camera.main.transform.up * ((dir == 0) ? -(center.y - touchDown2FingerCenterLast.y) : (center.y - touchDown2FingerCenterLast.y)) * moveSpeed, Space.World);
-                    transform.Translate(Camera.main.transform.right * ((dir == 0) ? -(center.x - touchDown2FingerCenterLast.x) : (center.x - touchDown2FingerCenterLast.x)) * moveSpeed, Space.World);
+                    transform.Translate(Camera.main.transform.up * ((dir == 0) ? -moveY : moveY) * moveSpeed, Space.World);
+                    transform.Translate(Camera.main.transform.right * ((dir == 0) ? -moveX : moveX) * moveSpeed, Space.World);
                     touchDown2FingerCenterLast = center;
                 }
             }

@@ -17,8 +17,8 @@ public class VideoPlayerHelper
     MediaState state = MediaState.NOT_READY;
     float position;
 
-    public int Width { get; private set; }
-    public int Height { get; private set; }
+    internal int Width { get; private set; }
+    internal int Height { get; private set; }
 
     void SetState(MediaState value)
     {
@@ -28,7 +28,7 @@ public class VideoPlayerHelper
     }
 
     /// <summary>Reads the first video track's frame size; a missing or unreadable file is an ERROR.</summary>
-    public bool Load(string filename)
+    internal bool Load(string filename)
     {
         position = 0;
         try

@@ -83,7 +83,7 @@ namespace UnityEngine
         }
 
         public string error { get; private set; }
-        public byte[] bytes { get; private set; }
+        internal byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 
         /// <summary>The picture's real size; null when the file is missing or no picture.</summary>
@@ -124,7 +124,7 @@ namespace UnityEngine
     {
         internal AssetBundleRequest(Object[] allAssets) { this.allAssets = allAssets; }
 
-        public Object[] allAssets { get; private set; }
+        internal Object[] allAssets { get; private set; }
         public Object asset { get { return allAssets.FirstOrDefault(); } }
     }
 
