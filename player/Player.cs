@@ -87,7 +87,6 @@ public class Player
         messageHandle.dynamic3D = dynamic3D;
         messageHandle.changeSizeObj = sizeController;
 
-        static3D.GetComponent<LoadObj>().mark = imageTarget;
         ModelInteraction modelInteraction = static3D.GetComponent<ModelInteraction>();
         modelInteraction.target = static3D.transform;
         modelInteraction.convertCamera = convertCamera;
@@ -100,8 +99,7 @@ public class Player
     static void BuildHistory()
     {
         Make("Main Camera", null, typeof(Camera));
-        GameObject model = Make("HistoryModel", null, typeof(HistoryLoadModel), typeof(Examples), typeof(HistoryDynamic3DInteraction));
-        model.GetComponent<HistoryDynamic3DInteraction>().target = model.transform;
+        Make("HistoryModel", null, typeof(HistoryLoadModel), typeof(Examples), typeof(HistoryDynamic3DInteraction));
         Make("Controller", null, typeof(ChangeScenes));
     }
 
