@@ -2,6 +2,7 @@
  * Stand-in for the AnimatedGifPlayer asset: FilePath and Init(). Init decodes every frame of the
  * GIF (StbImageSharp); Update shows them in turn on this object's renderer, each for its delay.
  * Each frame is a texture named after the file and its index (a.gif#1); pixels are not drawn.
+ * Once loaded, it reports the first frame's aspect and the load, as the video component does.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +38,11 @@ namespace AnimatedGifPlayer
                 Debug.Log("AnimatedGifPlayer: cannot read " + FilePath + ": " + e.Message);
             }
             Show(0);
+            if (frames.Count > 0)
+            {
+                GameObject.Find("AROSizeController").SendMessage("setAroOriginalScale", frames[0].width * 1.0f / frames[0].height);
+                GameObject.Find("MessageReceiver").SendMessage("onLoadFinished");
+            }
         }
 
         void Show(int index)

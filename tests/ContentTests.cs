@@ -54,8 +54,9 @@ public class ContentTests
     [Fact]
     public void GifShowsItsFramesInTurn()
     {
-        Run("frames 1\nsend MessageReceiver onLoadGif " + Data("a.gif"));
+        Assert.Contains("android: loadFinished(GifView)", Run("frames 1\nsend MessageReceiver onLoadGif " + Data("a.gif")));
         Assert.Equal("a.gif#0", Shown("GifView"));
+        Near(0.39f, 1, 0.26f, Obj("MessageReceiver").transform.localScale);
         More("wait 0.15");
         Assert.Equal("a.gif#1", Shown("GifView"));
         More("wait 0.1");

@@ -30,7 +30,7 @@ static class Support
         return output.ToString().Substring(start);
     }
 
-    /// <summary>A file of tests/data: v.mp4 (640x360), a.gif (3 frames of 0.1 s).</summary>
+    /// <summary>A file of tests/data: v.mp4 (640x360), a.gif (6x4, 3 frames of 0.1 s).</summary>
     public static string Data(string name) { return Path.Combine(System.AppContext.BaseDirectory, "data", name); }
 
     public static GameObject Obj(string name) { return Engine.FindAny(name); }
