@@ -13,7 +13,7 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
 
     //当识别图没有被扫描到的时候，与摄像机保持固定位置与此摄像机绑定
     public GameObject arCamera;
-    private Transform defaultTransform; //保存初始的位置参数
+    private Vector3 defaultPosition; //保存初始的位置参数
     public GameObject mLight;//模型载入点击交互的时候光感应器
 
     //Start中为组件注册此识别对象
@@ -27,7 +27,7 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
         //当识别图没有被扫描到的时候
         OnTrackingLost();
 
-        defaultTransform = this.transform; //保存初始的位置参数
+        defaultPosition = this.transform.position; //保存初始的位置参数
     }
 
 
@@ -72,7 +72,7 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
     {
         this.transform.parent = null; //尝试解绑定父级的相机
         //整个解绑逻辑
-        this.transform.position = defaultTransform.position;
+        this.transform.position = defaultPosition;
         this.transform.rotation = Quaternion.identity;
 
         Renderer[] rendererComponents = GetComponentsInChildren<Renderer>();

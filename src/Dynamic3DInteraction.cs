@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 public class Dynamic3DInteraction : MonoBehaviour
 {
@@ -36,8 +37,8 @@ public class Dynamic3DInteraction : MonoBehaviour
     {
         string[] XY = str.Split(',');
 
-        float rotateX = float.Parse(XY[0]) * 0.8f;
-        float rotateY = float.Parse(XY[1]) * 0.8f;
+        float rotateX = float.Parse(XY[0], CultureInfo.InvariantCulture) * 0.8f;
+        float rotateY = float.Parse(XY[1], CultureInfo.InvariantCulture) * 0.8f;
 
         if (orientationScript.trackingStateScript.isTracking)
         {
@@ -109,8 +110,8 @@ public class Dynamic3DInteraction : MonoBehaviour
         if (target.parent.parent == Camera.main.transform)
         {
             string[] XY = str.Split(',');
-            float MoveX = float.Parse(XY[0]);
-            float MoveY = float.Parse(XY[1]);
+            float MoveX = float.Parse(XY[0], CultureInfo.InvariantCulture);
+            float MoveY = float.Parse(XY[1], CultureInfo.InvariantCulture);
             transform.Translate(camera.transform.up * MoveX * 0.01f / 3, Space.World);
             transform.Translate(camera.transform.right * -MoveY * 0.01f / 3, Space.World);
 
@@ -119,7 +120,7 @@ public class Dynamic3DInteraction : MonoBehaviour
 
     public void pinch(string s)
     {
-        float pinchScale = float.Parse(s);
+        float pinchScale = float.Parse(s, CultureInfo.InvariantCulture);
         Debug.Log("pinchScale=" + pinchScale);
 
         float x = transform.localScale.x;

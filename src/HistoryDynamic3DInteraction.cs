@@ -8,6 +8,7 @@
  */
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class HistoryDynamic3DInteraction : MonoBehaviour
 {
@@ -80,7 +81,7 @@ public class HistoryDynamic3DInteraction : MonoBehaviour
     {
         // Multiplies the current scale, so commands compound: sending "1.5" twice gives 2.25 times
         // the size.
-        float scaleNumber = float.Parse(s);
+        float scaleNumber = float.Parse(s, CultureInfo.InvariantCulture);
         float targetx = transform.localScale.x;
         float targety = transform.localScale.y;
         float targetz = transform.localScale.z;
@@ -90,8 +91,8 @@ public class HistoryDynamic3DInteraction : MonoBehaviour
     public void move(string str)
     {
         string[] strnum = str.Split(',');
-        float x = float.Parse(strnum[0]);
-        float y = float.Parse(strnum[1]);
+        float x = float.Parse(strnum[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(strnum[1], CultureInfo.InvariantCulture);
         // Only the larger component applies. For "3,-5", the first child rotates 5 degrees about
         // world right.
         if (Math.Abs(x) > Math.Abs(y))   //向左或者向右滑动
@@ -108,8 +109,8 @@ public class HistoryDynamic3DInteraction : MonoBehaviour
     public void move_twoFinger(string str)
     {
         string[] strnum = str.Split(',');
-        float x = float.Parse(strnum[0]);
-        float y = float.Parse(strnum[1]);
+        float x = float.Parse(strnum[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(strnum[1], CultureInfo.InvariantCulture);
         // Each unit is scaled by 0.005. For "100,40", the object moves 0.5 along world right and
         // 0.2 along world back.
         transform.Translate(Vector3.back * (y * 0.01f / 2), Space.World);//应在z轴上移动

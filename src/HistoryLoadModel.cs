@@ -109,6 +109,10 @@ public class HistoryLoadModel : MonoBehaviour
             yield return request;
             GameObject perfab = request.asset as GameObject;
 
+            if (transform.childCount > 0)
+            {
+                DestroyImmediate(transform.GetChild(0).gameObject);
+            }
             GameObject obj = (GameObject)Instantiate(perfab); 
             obj.transform.parent = transform;
             obj.transform.localPosition = perfab.transform.position;

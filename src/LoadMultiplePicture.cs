@@ -120,6 +120,7 @@ public class LoadMultiplePicture : MonoBehaviour {
         }
 
 
+        if (currentPositon >= list.Count) { return; }
         Texture mytexture = list[currentPositon];
 
         float ratio = (float)mytexture.width / (float)mytexture.height;
@@ -246,6 +247,7 @@ public class LoadMultiplePicture : MonoBehaviour {
                     height = height_lost; 
                 }
 
+                if (currentPositon >= list.Count) { return; }
                 Texture mytexture = list[currentPositon];
 
                 float ratio = (float)mytexture.width / (float)mytexture.height;

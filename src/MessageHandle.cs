@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System.Runtime.InteropServices;
 
 public class MessageHandle : MonoBehaviour {
@@ -29,7 +30,8 @@ public class MessageHandle : MonoBehaviour {
     }
 
     void setMagnification(string magnification) {
-        float.TryParse(magnification, out this.magnification);
+        float value;
+        if (float.TryParse(magnification, NumberStyles.Float, CultureInfo.InvariantCulture, out value)) { this.magnification = value; }
         Debug.Log("wy***" + this.magnification);
     }
 
@@ -154,8 +156,10 @@ public class MessageHandle : MonoBehaviour {
             dynamic3D.transform.localRotation = Quaternion.Euler(0, 0, 0);
             dynamic3D.transform.localScale = new Vector3(1, 1, 1);
 
-            GameObject obj = dynamic3D.transform.GetChild(0).gameObject;
-            Destroy(obj);
+            if (dynamic3D.transform.childCount > 0) {
+                GameObject obj = dynamic3D.transform.GetChild(0).gameObject;
+                Destroy(obj);
+            }
         }
         else if (lastShownObj == static3D)
         {
@@ -219,11 +223,13 @@ public class MessageHandle : MonoBehaviour {
 
     // 向Android发送消息
     void sendMessageToAndroid(string method, params object[] args) {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
         
-        // 获取当前Activity
-        AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        activity.Call(method, args);
+            // 获取当前Activity
+            using (AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
+                activity.Call(method, args);
+            }
+        }
     }
 
     [DllImport("__Internal")]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class ModelInteraction : MonoBehaviour {
     public Transform target;    // 操作对象
@@ -35,7 +36,7 @@ public class ModelInteraction : MonoBehaviour {
 
     public void pinch(string s){
         Debug.Log("pinchScale=" + s);
-        float p_scale = float.Parse(s);
+        float p_scale = float.Parse(s, CultureInfo.InvariantCulture);
         float x = transform.localScale.x;
         float y = transform.localScale.y;
         float z = transform.localScale.z;
@@ -47,8 +48,8 @@ public class ModelInteraction : MonoBehaviour {
     public void pan(string str) {
         Debug.Log("pan=" + str);
         string[] directions = str.Split(new char[] { ',' });
-        float x = float.Parse((directions[0])) * 0.8f;
-        float y = float.Parse((directions[1])) * 0.8f;
+        float x = float.Parse((directions[0]), CultureInfo.InvariantCulture) * 0.8f;
+        float y = float.Parse((directions[1]), CultureInfo.InvariantCulture) * 0.8f;
 
         if (orientationScript.trackingStateScript.isTracking)
         {

@@ -1,9 +1,10 @@
 /*
- * Saves a screenshot under a timestamped name, then passes its full path and file name to the
- * saveSnapshot method of the host's Android activity.
+ * Saves a screenshot under a timestamped name and, once the file is written, passes its full path
+ * and file name to the saveSnapshot method of the host's Android activity.
  */
 using UnityEngine;
 using System;
+using System.Collections;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.Runtime.InteropServices;
@@ -25,9 +26,17 @@ public class ScreenCapture : MonoBehaviour {
 
         // On mobile a bare file name puts the image in persistentDataPath, which matches fullPath.
         Application.CaptureScreenshot(fileName);
-        sendMessageToAndroid("saveSnapshot", fullPath, fileName);
+        StartCoroutine(sendWhenSaved(fullPath, fileName));
 
         Debug.Log("SnapShot fullPath:" + fullPath);
+    }
+
+    // The screenshot is written when the frame ends, so the host is told once the file exists.
+    private IEnumerator sendWhenSaved(string fullPath, string fileName) {
+        while (!System.IO.File.Exists(fullPath)) {
+            yield return null;
+        }
+        sendMessageToAndroid("saveSnapshot", fullPath, fileName);
     }
 
     private void sendMessageToAndroid(string method, params object[] args) {

@@ -198,8 +198,9 @@ public class SimpleCloudRecoHandle : MonoBehaviour, ICloudRecoEventHandler {
 	// Update is called once per frame
 	void Update () {
 
-		// Polling happens only while scanning; a missing tracker or finder skips the frame.
-		if (mIsScanning) {
+		// Polling happens while scanning, and after it stops until a request in progress has ended;
+		// a missing tracker or finder skips the frame.
+		if (mIsScanning || isRequesting) {
 			ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
 			if(tracker==null)return;
 			TargetFinder targetFinder = tracker.TargetFinder;

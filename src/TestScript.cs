@@ -17,9 +17,10 @@ public class TestScript : MonoBehaviour {
 	
 	}
  	IEnumerator loadPicture(string path){
-		WWW w = new WWW("file://"+path);
-		yield return w;
-		GetComponent<Renderer>().material.SetTexture("_MainTex",w.texture);
+		using (WWW w = new WWW("file://"+path)) {
+			yield return w;
+			GetComponent<Renderer>().material.SetTexture("_MainTex",w.texture);
+		}
 	}
 	
 }

@@ -47,6 +47,8 @@ public class ARTests
         Same(Quaternion.Euler(90, 0, 0), Obj("ARCamera").transform.rotation);
         Near(0.390f, 1, 0.195f, receiver.localScale);
         Near(0, 0, 0.6f, receiver.localPosition);
+        More("track found");
+        Near(0, -50, 200, Obj("ImageTarget").transform.position);
     }
 
     [Fact]

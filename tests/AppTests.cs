@@ -11,7 +11,8 @@ public class AppTests
     [Fact]
     public void TakePhotoWritesAScreenSizedPng()
     {
-        Match m = Regex.Match(Run("frames 1\nsend Controller takePhoto"), @"android: saveSnapshot\((.*/(IMG\d{17}\.png)), (IMG\d{17}\.png)\)");
+        Assert.DoesNotContain("saveSnapshot", Run("frames 1\nsend Controller takePhoto"));
+        Match m = Regex.Match(More("frames 1"), @"android: saveSnapshot\((.*/(IMG\d{17}\.png)), (IMG\d{17}\.png)\)");
         Assert.True(m.Success);
         Assert.Equal(m.Groups[2].Value, m.Groups[3].Value);
         using (FileStream f = File.OpenRead(m.Groups[1].Value))
@@ -61,6 +62,8 @@ public class AppTests
         More("send HistoryModel ClearLastObject");
         Assert.Equal(0, history.childCount);
         Assert.Contains("android: historyLoadFinished(Dynamic3D)", More("send HistoryModel LoadDynamic3D " + ModelTests.Bundle + "\nframes 2"));
+        More("send HistoryModel LoadDynamic3D " + ModelTests.Bundle + "\nframes 2");
+        Assert.Equal(1, history.childCount);
     }
 
     [Fact]

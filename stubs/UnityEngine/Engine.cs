@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static List<GameObject> roots = new List<GameObject>();
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<Object> toDestroy = new List<Object>();
+        static List<Action> atEndOfFrame = new List<Action>();
         static List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static Dictionary<Type, object> singles = new Dictionary<Type, object>();
         static object pendingScene;
@@ -37,6 +38,7 @@ namespace UnityEngine
             roots.Clear();
             coroutines.Clear();
             toDestroy.Clear();
+            atEndOfFrame.Clear();
             scenes.Clear();
             singles.Clear();
             pendingScene = null;
@@ -139,11 +141,13 @@ namespace UnityEngine
                 .Select(t => new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary }).ToArray();
         }
 
-        /// <summary>Destroys what Destroy marked and loads a scene that was asked for.</summary>
+        /// <summary>Destroys what Destroy marked, does the frame's end work (screenshots) and loads a scene that was asked for.</summary>
         public static void EndOfFrame()
         {
             foreach (Object o in toDestroy.ToArray()) Object.DestroyImmediate(o);
             toDestroy.Clear();
+            foreach (Action a in atEndOfFrame.ToArray()) a();
+            atEndOfFrame.Clear();
             if (pendingScene != null) LoadScene(pendingScene);
         }
 
@@ -177,6 +181,8 @@ namespace UnityEngine
         }
 
         internal static void DestroyLater(Object obj) { toDestroy.Add(obj); }
+
+        internal static void AtEndOfFrame(Action work) { atEndOfFrame.Add(work); }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {

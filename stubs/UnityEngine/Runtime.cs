@@ -62,8 +62,13 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; internal set; }
 
-        /// <summary>The renderer is not rebuilt: the file is a blank (black) PNG of the screen's size.</summary>
-        public static void CaptureScreenshot(string filename)
+        /// <summary>
+        /// As in Unity, the file is written when the frame ends. The renderer is not rebuilt: it is a
+        /// blank (black) PNG of the screen's size.
+        /// </summary>
+        public static void CaptureScreenshot(string filename) { Engine.AtEndOfFrame(() => WriteScreenshot(filename)); }
+
+        static void WriteScreenshot(string filename)
         {
             using (FileStream f = File.Create(Path.Combine(persistentDataPath, filename)))
                 new ImageWriter().WritePng(new byte[Screen.width * Screen.height * 3], Screen.width, Screen.height,
@@ -145,7 +150,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { return Engine.Clicked(text); }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         protected readonly string className;
 
@@ -156,6 +161,9 @@ namespace UnityEngine
         {
             Engine.Print("android: " + methodName + "(" + string.Join(", ", args) + ")");
         }
+
+        /// <summary>No Java reference is held here.</summary>
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
