@@ -38,12 +38,12 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
             if (this.mSecondsSinceLost > 2f)
             {
                 //丢失后内容已挂到相机下，不在识别图子物体中
-                VideoPlaybackBehaviour material = (VideoPlaybackBehaviour)GameObject.FindObjectOfType(typeof(VideoPlaybackBehaviour));
+                VideoPlaybackBehaviour video = (VideoPlaybackBehaviour)GameObject.FindObjectOfType(typeof(VideoPlaybackBehaviour));
 
-                if (material != null && material.CurrentState == VideoPlayerHelper.MediaState.PLAYING)
+                if (video != null && video.CurrentState == VideoPlayerHelper.MediaState.PLAYING)
                 {
                     // pause the video
-                    material.VideoPlayer.Pause();
+                    video.VideoPlayer.Pause();
                 }
                 this.mLostTracking = false;
             }
@@ -93,20 +93,20 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
         Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
 
 
-        VideoPlaybackBehaviour material = base.GetComponentInChildren<VideoPlaybackBehaviour>();
+        VideoPlaybackBehaviour video = base.GetComponentInChildren<VideoPlaybackBehaviour>();
 
-        if (material != null && material.AutoPlay && material.VideoPlayer.IsPlayableOnTexture())
+        if (video != null && video.AutoPlay && video.VideoPlayer.IsPlayableOnTexture())
         {
-            VideoPlayerHelper.MediaState playerStatus = material.VideoPlayer.GetStatus();
+            VideoPlayerHelper.MediaState playerStatus = video.VideoPlayer.GetStatus();
             if (playerStatus == VideoPlayerHelper.MediaState.PAUSED || playerStatus == VideoPlayerHelper.MediaState.READY || playerStatus == VideoPlayerHelper.MediaState.STOPPED)
             {
-                PauseOtherVideos(material);
-                material.VideoPlayer.Play(false, material.VideoPlayer.GetCurrentPosition());
+                PauseOtherVideos(video);
+                video.VideoPlayer.Play(false, video.VideoPlayer.GetCurrentPosition());
             }
             else if (playerStatus == VideoPlayerHelper.MediaState.NOT_READY)
             {
-                PauseOtherVideos(material);
-                material.VideoPlayer.Play(false, 0);
+                PauseOtherVideos(video);
+                video.VideoPlayer.Play(false, 0);
             }
         }
 

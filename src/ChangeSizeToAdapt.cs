@@ -302,39 +302,39 @@ public class ChangeSizeToAdapt : MonoBehaviour
 
 
         float screenWidth, screenHeight, screenScale;
-        float height = 2.0f * camDist;
+        float depth = 2.0f * camDist;
         if (!isLand)
         {
-            screenWidth = 2 * height * Mathf.Tan(0.5f * camFov);
+            screenWidth = 2 * depth * Mathf.Tan(0.5f * camFov);
             screenScale = (float)camera.pixelWidth / (float)camera.pixelHeight;
             screenHeight = screenWidth * screenScale;
         }
         else
         {
-            screenHeight = 2 * height * Mathf.Tan(0.5f * camFov);
+            screenHeight = 2 * depth * Mathf.Tan(0.5f * camFov);
             screenScale = (float)camera.pixelHeight / (float)camera.pixelWidth;
             screenWidth = screenHeight / screenScale;
         }
 
         float width = 0;
-        float height2 = 0;
+        float height = 0;
         if (imgScale > screenScale)
         {
             width = screenHeight;
-            height2 = screenHeight / imgScale;//宽==手机高,宽高都是按宽来计算
+            height = screenHeight / imgScale;//宽==手机高,宽高都是按宽来计算
         }
         else
         {
-            height2 = screenWidth;//高==手机宽
+            height = screenWidth;//高==手机宽
             width = screenWidth * imgScale;
         }
 
         Debug.Log("imageSize_lost:isLand=" + isLand + ",imgScale=" + imgScale);
         Debug.Log("imageSize_lost:screenWidth=" + screenHeight + ",screenHeight=" + screenWidth);
-        Debug.Log("imageSize_lost:width=" + width + ",height=" + height2);
+        Debug.Log("imageSize_lost:width=" + width + ",height=" + height);
         Debug.Log("imageSize_lost:screenScale=" + screenScale);
 
-        Vector3 size = new Vector3(width, height2, height);
+        Vector3 size = new Vector3(width, height, depth);
         Debug.Log("imageSize_lost:value=" + size);
         return size;
     }

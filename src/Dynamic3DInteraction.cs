@@ -132,7 +132,7 @@ public class Dynamic3DInteraction : MonoBehaviour
 
     void Update()
     {
-        int front = convertCamera.dir;
+        int dir = convertCamera.dir;
         if (Input.touchCount == 0)
         {
             gestureTpye = GestureTpye.NONE;
@@ -219,11 +219,11 @@ public class Dynamic3DInteraction : MonoBehaviour
                 {
                     if (Math.Abs(x) > Math.Abs(y))
                     {
-                        transform.GetChild(0).Rotate(Vector3.forward * ((front == 0) ? x:-x), Space.World);
+                        transform.GetChild(0).Rotate(Vector3.forward * ((dir == 0) ? x:-x), Space.World);
                     }
                     else
                     {
-                        transform.GetChild(0).Rotate(Vector3.right * ((front == 0) ? -y : y), Space.World);
+                        transform.GetChild(0).Rotate(Vector3.right * ((dir == 0) ? -y : y), Space.World);
                     }
                 }
 
@@ -289,8 +289,8 @@ public class Dynamic3DInteraction : MonoBehaviour
                     float moveX = getCenter(Input.GetTouch(1).position, Input.GetTouch(0).position).x - touchDown2FingerCenterLast.x;
                     float moveY = getCenter(Input.GetTouch(1).position, Input.GetTouch(0).position).y - touchDown2FingerCenterLast.y;
                     Debug.Log("移动：x = " + moveX + ", y = " + moveY);
-                    transform.Translate(camera.transform.up * ((front == 0)? -moveY:moveY) * moveSpeed, Space.World);
-                    transform.Translate(camera.transform.right * ((front == 0) ? -moveX:moveX) * moveSpeed, Space.World);
+                    transform.Translate(camera.transform.up * ((dir == 0)? -moveY:moveY) * moveSpeed, Space.World);
+                    transform.Translate(camera.transform.right * ((dir == 0) ? -moveX:moveX) * moveSpeed, Space.World);
 
                     touchDown2FingerCenterLast = getCenter(Input.GetTouch(1).position, Input.GetTouch(0).position);
                 }

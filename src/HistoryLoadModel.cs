@@ -77,16 +77,16 @@ public class HistoryLoadModel : MonoBehaviour
         obj.transform.localRotation = Quaternion.Euler(-90, 0, -180);
         obj.transform.localScale = new Vector3(1f, 1f, 1f);
 
-        Vector3 tempVc3;
+        Vector3 size;
         if (obj.transform.childCount == 0)
         {
-            tempVc3 = obj.GetComponent<MeshFilter>().mesh.bounds.size;
+            size = obj.GetComponent<MeshFilter>().mesh.bounds.size;
         }
         else
         {
-            tempVc3 = obj.GetComponentInChildren<MeshFilter>().mesh.bounds.size;
+            size = obj.GetComponentInChildren<MeshFilter>().mesh.bounds.size;
         }
-        float maxSize = Mathf.Max(new float[] { tempVc3.x, tempVc3.y, tempVc3.z });
+        float maxSize = Mathf.Max(new float[] { size.x, size.y, size.z });
         Debug.Log("obj max=" + maxSize);
         float scale = 1f / maxSize;
         obj.transform.localScale = new Vector3(scale, scale, scale);
