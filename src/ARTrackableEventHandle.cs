@@ -93,7 +93,7 @@ public class ARTrackableEventHandle : MonoBehaviour, ITrackableEventHandler
         Debug.Log("Trackable " + mTrackableBehaviour.TrackableName + " found");
 
 
-        VideoPlaybackBehaviour video = base.GetComponentInChildren<VideoPlaybackBehaviour>();
+        VideoPlaybackBehaviour video = GetComponentInChildren<VideoPlaybackBehaviour>();
 
         if (video != null && video.AutoPlay && video.VideoPlayer.IsPlayableOnTexture())
         {

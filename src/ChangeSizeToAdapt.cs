@@ -269,8 +269,7 @@ public class ChangeSizeToAdapt : MonoBehaviour
                 width = height * imageScale;
             }
         }
-        Vector2 size = new Vector2(width, height);
-        return size;
+        return new Vector2(width, height);
     }
 
     //识别状态下计算视频播放器的宽度
@@ -289,8 +288,7 @@ public class ChangeSizeToAdapt : MonoBehaviour
             width = 1 * targetScale;
             height = width / imageScale;
         }
-        Vector2 size = new Vector2(width, height);
-        return size;
+        return new Vector2(width, height);
     }
 
 
@@ -306,13 +304,13 @@ public class ChangeSizeToAdapt : MonoBehaviour
         if (!isLand)
         {
             screenWidth = 2 * depth * Mathf.Tan(0.5f * camFov);
-            screenScale = (float)camera.pixelWidth / (float)camera.pixelHeight;
+            screenScale = (float)camera.pixelWidth / camera.pixelHeight;
             screenHeight = screenWidth * screenScale;
         }
         else
         {
             screenHeight = 2 * depth * Mathf.Tan(0.5f * camFov);
-            screenScale = (float)camera.pixelHeight / (float)camera.pixelWidth;
+            screenScale = (float)camera.pixelHeight / camera.pixelWidth;
             screenWidth = screenHeight / screenScale;
         }
 

@@ -86,7 +86,7 @@ public class HistoryLoadModel : MonoBehaviour
         {
             size = obj.GetComponentInChildren<MeshFilter>().mesh.bounds.size;
         }
-        float maxSize = Mathf.Max(new float[] { size.x, size.y, size.z });
+        float maxSize = Mathf.Max(size.x, size.y, size.z);
         Debug.Log("obj max=" + maxSize);
         float scale = 1f / maxSize;
         obj.transform.localScale = new Vector3(scale, scale, scale);

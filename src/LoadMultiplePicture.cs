@@ -123,7 +123,7 @@ public class LoadMultiplePicture : MonoBehaviour {
         if (currentPositon >= list.Count) { return; }
         Texture mytexture = list[currentPositon];
 
-        float ratio = (float)mytexture.width / (float)mytexture.height;
+        float ratio = (float)mytexture.width / mytexture.height;
 
         changeSizeScript.imageScale = ratio;
 
@@ -250,7 +250,7 @@ public class LoadMultiplePicture : MonoBehaviour {
                 if (currentPositon >= list.Count) { return; }
                 Texture mytexture = list[currentPositon];
 
-                float ratio = (float)mytexture.width / (float)mytexture.height;
+                float ratio = (float)mytexture.width / mytexture.height;
 
                 changeSizeScript.imageScale = ratio;
 

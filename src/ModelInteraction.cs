@@ -47,9 +47,9 @@ public class ModelInteraction : MonoBehaviour {
 
     public void pan(string str) {
         Debug.Log("pan=" + str);
-        string[] directions = str.Split(new char[] { ',' });
-        float x = float.Parse((directions[0]), CultureInfo.InvariantCulture) * 0.8f;
-        float y = float.Parse((directions[1]), CultureInfo.InvariantCulture) * 0.8f;
+        string[] directions = str.Split(',');
+        float x = float.Parse(directions[0], CultureInfo.InvariantCulture) * 0.8f;
+        float y = float.Parse(directions[1], CultureInfo.InvariantCulture) * 0.8f;
 
         if (orientationScript.trackingStateScript.isTracking)
         {
